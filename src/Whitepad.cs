@@ -310,13 +310,14 @@ namespace Whitepad
                 }
                 else
                 {
-                    // The flag is cleared before writing. A save that throws leaves it false.
-                    Properties.Settings.Default.IsDirty = false;
-
                     using (FileStream stream = new FileStream(Properties.Settings.Default.Filename, System.IO.FileMode.Create))
                     {
                         this.SaveToStream(stream);
                     }
+
+                    // The flag is cleared only once the file is written, so a save that throws leaves
+                    // the drawing marked as changed.
+                    Properties.Settings.Default.IsDirty = false;
                 }
             }
             catch
@@ -378,42 +379,46 @@ namespace Whitepad
         private void OpenFromStream(Stream stream)
         {
             // Clearing and adding strokes raises StrokesChanged, which sets IsDirty. The flag is
-            // saved here and put back afterwards, so loading alone never marks the drawing as
-            // changed.
+            // saved here and put back afterwards, even when reading throws, so loading alone never
+            // marks the drawing as changed.
             bool isDirty = Properties.Settings.Default.IsDirty;
 
-            using (BinaryReader reader = new BinaryReader(stream))
+            try
             {
-                this.inkCanvas.Strokes.Clear();
-                int strokes = reader.ReadInt32();
-                for (int i = 0; i < strokes; i++)
+                using (BinaryReader reader = new BinaryReader(stream))
                 {
-                    StylusPointCollection points = new StylusPointCollection();
-                    int pointCount = reader.ReadInt32();
-
-                    byte a = reader.ReadByte();
-                    byte r = reader.ReadByte();
-                    byte g = reader.ReadByte();
-                    byte b = reader.ReadByte();
-                    Color color = Color.FromArgb(a, r, g, b);
-
-                    for (int ii = 0; ii < pointCount; ii++)
+                    this.inkCanvas.Strokes.Clear();
+                    int strokes = reader.ReadInt32();
+                    for (int i = 0; i < strokes; i++)
                     {
-                        StylusPoint point = new StylusPoint();
-                        point.X = reader.ReadDouble();
-                        point.Y = reader.ReadDouble();
-                        point.PressureFactor = reader.ReadSingle();
-                        points.Add(point);
-                    }
+                        StylusPointCollection points = new StylusPointCollection();
+                        int pointCount = reader.ReadInt32();
 
-                    Stroke stroke = new Stroke(points);
-                    stroke.DrawingAttributes.Color = color;
-                    this.inkCanvas.Strokes.Add(stroke);
+                        byte a = reader.ReadByte();
+                        byte r = reader.ReadByte();
+                        byte g = reader.ReadByte();
+                        byte b = reader.ReadByte();
+                        Color color = Color.FromArgb(a, r, g, b);
+
+                        for (int ii = 0; ii < pointCount; ii++)
+                        {
+                            StylusPoint point = new StylusPoint();
+                            point.X = reader.ReadDouble();
+                            point.Y = reader.ReadDouble();
+                            point.PressureFactor = reader.ReadSingle();
+                            points.Add(point);
+                        }
+
+                        Stroke stroke = new Stroke(points);
+                        stroke.DrawingAttributes.Color = color;
+                        this.inkCanvas.Strokes.Add(stroke);
+                    }
                 }
             }
-
-            // This is skipped if reading throws. The flag then stays as StrokesChanged left it.
-            Properties.Settings.Default.IsDirty = isDirty;
+            finally
+            {
+                Properties.Settings.Default.IsDirty = isDirty;
+            }
         }
     }
 }
