@@ -216,6 +216,8 @@ namespace Whitepad
                         MessageBox.Show("Do you want to save your work?", "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
                         FileSave();
+                        // A cancelled or failed save leaves IsDirty set, and the session is kept.
+                        if (Properties.Settings.Default.IsDirty == true) return;
                     }
 
                     Properties.Settings.Default.Filename = args[1];
@@ -254,6 +256,8 @@ namespace Whitepad
                 MessageBox.Show("Do you want to save your work?", "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 FileSave();
+                // A cancelled or failed save leaves IsDirty set, and the drawing is kept.
+                if (Properties.Settings.Default.IsDirty == true) return;
             }
 
             this.inkCanvas.Strokes.Clear();
@@ -270,6 +274,8 @@ namespace Whitepad
                 MessageBox.Show("Do you want to save your work?", "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 FileSave();
+                // A cancelled or failed save leaves IsDirty set, and the drawing is kept.
+                if (Properties.Settings.Default.IsDirty == true) return;
             }
 
             try
