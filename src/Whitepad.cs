@@ -224,7 +224,7 @@ namespace Whitepad
                     Properties.Settings.Default.IsNew = false;
                     Properties.Settings.Default.IsDirty = false;
 
-                    using (FileStream stream = new FileStream(Properties.Settings.Default.Filename, System.IO.FileMode.Open))
+                    using (FileStream stream = new FileStream(Properties.Settings.Default.Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
                         this.OpenFromStream(stream);
                     }
@@ -292,7 +292,7 @@ namespace Whitepad
                 Properties.Settings.Default.IsNew = false;
                 Properties.Settings.Default.IsDirty = false;
 
-                using (FileStream stream = new FileStream(Properties.Settings.Default.Filename, System.IO.FileMode.Open))
+                using (FileStream stream = new FileStream(Properties.Settings.Default.Filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
                     this.OpenFromStream(stream);
                 }
